@@ -353,7 +353,7 @@ public static class Scenes
         character.comboMaterialBody = new Material { name = "combo body" };
         character.arua = Obj("Aura", player).AddComponent<ParticleEmitter>();
         GUITexture comboIntro = Gui("ComboIntro", 640, 360, null, 720);
-        comboIntro.gameObject.AddComponent<Animation>()["intro"].length = 1;
+        comboIntro.gameObject.AddComponent<Animation>()["intro"].length = 3;
         comboIntro.gameObject.active = false;
         character.comboIntro = comboIntro;
         character.effectHit = new[] { Prefab("HitEffect") };
@@ -449,7 +449,7 @@ public static class Scenes
         {
             btnInstruction = Button("Help", 100, 620),
             btnScan = Button("Scan", 1180, 360),
-            btnSkip = Button("Skip", 1180, 620),
+            btnSkip = Button("Skip", 1180, 480),
             cameraFrame = Gui("CameraFrame", 640, 360, null, 400),
             warningMessage = Text("Warning", 640, 600),
             warningPanel = Gui("WarningPanel", 640, 600, null, 60),

@@ -117,7 +117,7 @@ public class LevelResultGUI : MonoBehaviour
                 {
                     if (stageTexture)
                     {
-                        stageTexture.texture = levelDataMng.loadingTexture[i + 1];
+                        stageTexture.texture = levelDataMng.loadingTexture[System.Array.IndexOf(levelDataMng.levels, levels[i + 1])];
                     }
 
                     if (screen)

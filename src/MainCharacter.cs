@@ -40,7 +40,7 @@ public class MainCharacter : MonoBehaviour
     private GameObject LPunch;
     private GameObject RPunch;
 
-    private float attackPhase;
+    private float attackPhase = 1;
     private float attackEnd;
     private int attackLast;
 

@@ -442,9 +442,9 @@ public class UserDefinedTargetEventHandlerUDT : MonoBehaviour, IUserDefinedTarge
 			mImageTracker.DeactivateDataSet (ds);
 			IEnumerable<Trackable> trackables = ds.GetTrackables();
 			foreach (Trackable t in trackables) {
-				// Only the last character of the trackable name is compared with currentDelete.
+				// The trackable whose name ends in "-" and currentDelete is the oldest one left.
 				// currentDelete advances only when a match is destroyed.
-				if (t.Name.Last().ToString().Equals(currentDelete.ToString())) {
+				if (t.Name.EndsWith("-" + currentDelete)) {
 					ds.Destroy(t,true);
 					currentDelete++;
 					break;
