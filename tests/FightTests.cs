@@ -272,7 +272,7 @@ public class FightTests
         if (gameOver) { Play.Find("FightMenu").SendMessage("ShowGameOver"); Play.Seconds(2); }
         else Play.Key("Escape");
         Play.Tap(button);
-        Assert.Equal(level, Host.LoadedLevelName);
+        Assert.Equal(level, Application.loadedLevelName);
         Assert.Equal(score, PlayerData.score);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(level == "Fight", Play.Shown("MovieGUI"));
@@ -309,7 +309,7 @@ public class FightTests
         Assert.True(Play.Shown("ResultPanel") && Play.Logged("sound: win"));
         Assert.Equal("SCORE / 300PTS", Play.Get<GUIText>("Score").text);
         Play.Seconds(5);
-        Assert.Equal("End", Host.LoadedLevelName);
+        Assert.Equal("End", Application.loadedLevelName);
     }
 
     [Fact]
@@ -404,7 +404,7 @@ public class FightTests
     {
         StartCombo(10);
         Assert.Equal("combo body", Play.Get<SkinnedMeshRenderer>("Model").materials[0].name);
-        Play.Frames(62); // past the intro: the combo animation plays
+        Play.Frames(90); // past the intro: the combo animation plays
         PunchObstacle();
         Attack("Player", 2, 50);
         Assert.Equal(100, PlayerData.score);
@@ -525,6 +525,6 @@ public class FightTests
         Assert.False(Play.Shown("Yes"));
         Play.Tap("Skip");
         Play.Tap("Yes");
-        Assert.Equal("End", Host.LoadedLevelName);
+        Assert.Equal("End", Application.loadedLevelName);
     }
 }

@@ -72,7 +72,7 @@ public class RaceTests
         Assert.False(Play.Shown("PauseMenu"));
         Play.Key("Escape");
         Play.Tap("Quit");
-        Assert.Equal("MainMenu", Host.LoadedLevelName);
+        Assert.Equal("MainMenu", Application.loadedLevelName);
     }
 
     [Fact]
@@ -130,7 +130,7 @@ public class RaceTests
         Play.Seconds(1.1f);
         Assert.True(Play.Shown("FinishMenu") && Play.Shown("FinishQuit") && !Play.Shown("ComCtrl") && !Play.Shown("Credit"));
         Play.Tap("FinishQuit");
-        Assert.Equal("MainMenu", Host.LoadedLevelName);
+        Assert.Equal("MainMenu", Application.loadedLevelName);
     }
 
     [Fact]
@@ -147,7 +147,7 @@ public class RaceTests
         Assert.True(Play.Shown("StageTexture"));
         Assert.Equal("loading Level2", Play.Get<GUITexture>("StageTexture").texture.name);
         Play.Seconds(2);
-        Assert.Equal("Level2", Host.LoadedLevelName);
+        Assert.Equal("Level2", Application.loadedLevelName);
     }
 
     [Fact]
@@ -276,7 +276,7 @@ public class RaceTests
         Assert.Equal(next != "End", Play.Shown("StageTexture"));
         if (next != "End") Assert.Equal("loading " + next, Play.Get<GUITexture>("StageTexture").texture.name);
         Play.Seconds(2);
-        Assert.Equal(next, Host.LoadedLevelName);
+        Assert.Equal(next, Application.loadedLevelName);
     }
 
     [Fact]
@@ -287,7 +287,7 @@ public class RaceTests
         Play.Frames(1);
         Assert.True(Play.Shown("StageTexture") && !Play.Logged("sound: win") && !Play.Shown("Score"));
         Play.Seconds(2);
-        Assert.Equal("Level2", Host.LoadedLevelName);
+        Assert.Equal("Level2", Application.loadedLevelName);
     }
 
     [Theory]
@@ -353,7 +353,7 @@ public class RaceTests
         if (menu == "Pause") Play.Key("Escape");
         else Play.Seconds(Checkpoints().curTimeRemain + 3);
         Play.Tap(button);
-        Assert.Equal("Level1", Host.LoadedLevelName);
+        Assert.Equal("Level1", Application.loadedLevelName);
         Assert.False(Play.Shown(menu + "Menu") || Checkpoints().started);
         Assert.Equal(1f, Time.timeScale);
     }

@@ -64,8 +64,6 @@ namespace UnityEngine
             public bool entered;
         }
 
-        public static string LoadedLevelName { get { return loadedLevelName; } }
-
         public static void Print(string line)
         {
             log.Add(line);
@@ -140,7 +138,7 @@ namespace UnityEngine
 
         internal static void Register(GameObject go) { scene.Add(go); }
 
-        internal static List<GameObject> Scene() { return new List<GameObject>(scene); }
+        public static List<GameObject> Objects() { return new List<GameObject>(scene); }
 
         /// <summary>Every object of the scene with this name, active or not.</summary>
         public static GameObject Find(string name)
@@ -148,8 +146,6 @@ namespace UnityEngine
             foreach (GameObject go in scene) if (go.name == name) return go;
             return null;
         }
-
-        public static List<GameObject> Objects() { return Scene(); }
 
         public static List<Component> Components(GameObject go) { return new List<Component>(go.components); }
 
@@ -482,7 +478,7 @@ namespace UnityEngine
 
         static void Physics()
         {
-            foreach (GameObject go in Scene())
+            foreach (GameObject go in Objects())
             {
                 Rigidbody body = go.active ? go.GetComponent<Rigidbody>() : null;
                 if (body && !body.isKinematic) go.transform.position += body.velocity * deltaTime;

@@ -48,7 +48,7 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type)
         {
             List<Object> found = new List<Object>();
-            foreach (GameObject go in Host.Scene())
+            foreach (GameObject go in Host.Objects())
             {
                 if (!go.active) continue;
                 if (type.IsInstanceOfType(go)) found.Add(go);
@@ -95,9 +95,7 @@ namespace UnityEngine
             foreach (Transform child in transform) child.gameObject.SetActiveRecursively(state);
         }
 
-        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-
-        public Component AddComponent(Type type) { return Host.AddComponent(this, type); }
+        public T AddComponent<T>() where T : Component { return (T)Host.AddComponent(this, typeof(T)); }
 
         public T GetComponent<T>() where T : Component
         {
@@ -144,7 +142,7 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
-            foreach (GameObject go in Host.Scene()) if (go.active && go.name == name) return go;
+            foreach (GameObject go in Host.Objects()) if (go.active && go.name == name) return go;
             return null;
         }
 
@@ -158,7 +156,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-        public string tag { get { return gameObject.tag; } }
 
         /// <summary>Its object's own flag.</summary>
         public bool active { get { return gameObject.active; } set { gameObject.active = value; } }
