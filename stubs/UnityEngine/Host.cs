@@ -80,6 +80,7 @@ namespace UnityEngine
             keysHeld.Clear();
             releaseNext.Clear();
             touches.Clear();
+            liftNext = false;
             acceleration = Vector3.zero;
             time = realtime = 0;
             frame = 0;
@@ -96,6 +97,7 @@ namespace UnityEngine
             routines.Clear();
             repeating.Clear();
             overlaps.Clear();
+            toDestroy.Clear();
         }
 
         /// <summary>Destroys the scene and builds the named level, then wakes its objects.</summary>
