@@ -232,17 +232,11 @@ namespace UnityEngine
             return found;
         }
 
-        internal static object Invoke(MonoBehaviour target, string name)
+        /// <summary>Calls a message on one behaviour, if it has it. Exceptions are logged, as the engine does.</summary>
+        internal static object Call(Behaviour target, string name)
         {
             MethodInfo m = Method(target.GetType(), name);
             return m == null ? null : Run(target, m, null);
-        }
-
-        /// <summary>Calls a message on one behaviour, if it has it. Exceptions are logged, as the engine does.</summary>
-        internal static void Call(Behaviour b, string name)
-        {
-            MethodInfo m = Method(b.GetType(), name);
-            if (m != null) Run(b, m, null);
         }
 
         static object Run(object target, MethodInfo m, object value)
@@ -418,8 +412,7 @@ namespace UnityEngine
         /// <summary>A key or button down for one frame.</summary>
         public static void Key(string name)
         {
-            keysDown.Add(name);
-            keysHeld.Add(name);
+            Hold(name);
             releaseNext.Add(name);
         }
 
@@ -525,7 +518,7 @@ namespace UnityEngine
             {
                 if (r.owner.destroyed || time < r.next - 1e-6) continue;
                 r.next += r.rate;
-                Invoke(r.owner, r.name);
+                Call(r.owner, r.name);
             }
             Resume(false);
             foreach (Behaviour b in Live()) if (b is Animation a) a.Advance(deltaTime);

@@ -197,7 +197,7 @@ namespace UnityEngine
 
         public void StartCoroutine(string methodName)
         {
-            Host.StartRoutine(this, (IEnumerator)Host.Invoke(this, methodName), methodName);
+            Host.StartRoutine(this, (IEnumerator)Host.Call(this, methodName), methodName);
         }
 
         public void StopCoroutine(string methodName) { Host.StopRoutines(this, methodName); }
