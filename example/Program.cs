@@ -22,12 +22,6 @@ public static class Program
         bool mobile = args.Length > 1 && args[1] == "mobile";
         Host.echo = true;
         Scenes.Start(level, mobile);
-        Host.loadScene = name =>
-        {
-            Console.WriteLine("loaded level " + name);
-            Scenes.Build(name, mobile);
-        };
-        Console.WriteLine("loaded level " + level);
 
         string line;
         while ((line = Console.ReadLine()) != null)

@@ -19,7 +19,11 @@ public static class Scenes
         MainData.useDefaultInput = false;
         PlayerData.init();
         Host.levels = Levels;
-        Host.loadScene = name => Build(name, mobile);
+        Host.loadScene = name =>
+        {
+            Host.Print("loaded level " + name);
+            Build(name, mobile);
+        };
         Host.Load(level);
     }
 
@@ -258,7 +262,7 @@ public static class Scenes
         checkpoints.checkpointSound = Clip("checkpoint");
         checkpoints.beginContent = Obj("BeginContent");
         Obj("BeginTree", checkpoints.beginContent);
-        int[] credits = { 30, 20, 20, 0 };
+        int[] credits = { 30, 20, 20, 20 };
         for (int i = 0; i < credits.Length; i++)
         {
             CheckpointTrigger trigger = Obj("Checkpoint" + i, new Vector3(0, 0, 500 * i)).AddComponent<CheckpointTrigger>();

@@ -40,7 +40,7 @@ public class MainCharacter : MonoBehaviour
     private GameObject LPunch;
     private GameObject RPunch;
 
-    private float attackPhase = 1;
+    private float attackPhase;
     private float attackEnd;
     private int attackLast;
 
@@ -597,6 +597,7 @@ public class MainCharacter : MonoBehaviour
                     else
                     {
                         player.Play(animationPunch1);
+                        attackPhase = 1;
                     }
 
                     mode = 2;
@@ -613,6 +614,7 @@ public class MainCharacter : MonoBehaviour
                 else
                 {
                     player.Play(animationKick1);
+                    attackPhase = 1;
                 }
                 mode = 3;
             }

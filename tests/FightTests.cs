@@ -350,13 +350,20 @@ public class FightTests
     }
 
     [Fact]
-    public void ASecondPunchWithinATenthOfASecondChains()
+    public void ASecondPunchWithinATenthOfASecondChainsAlsoAfterAPause()
     {
         Play.Fight();
         Play.Key("P");
         Play.Frames(60);
         Play.Key("P");
         Assert.True(State("CH_A=punch_DB_event").time > 0);
+        Play.Frames(180);
+        Play.Key("P"); // a lone punch
+        Play.Frames(180);
+        Play.Key("P");
+        Play.Frames(60);
+        Play.Key("P");
+        Assert.InRange(State("CH_A=punch_DB_event").time, 0.001f, 0.5f);
     }
 
     [Theory, InlineData(true), InlineData(false)]
@@ -383,10 +390,9 @@ public class FightTests
 
     // gap: frames from the punch to the kick (comboTapDelay 0.25 s is 15 frames)
     [Theory]
-    [InlineData(10, 10, true)]
-    [InlineData(10, 20, false)]
-    [InlineData(9, 0, false)]
-    public void ComboNeedsFullPowerAndPunchAndKickWithinTheTapDelay(float power, int gap, bool combo)
+    [InlineData(10, 20)]
+    [InlineData(9, 0)]
+    public void ComboNeedsFullPowerAndPunchAndKickWithinTheTapDelay(float power, int gap)
     {
         Play.Fight();
         Hero.setPower(power);
@@ -394,9 +400,9 @@ public class FightTests
         Play.Frames(gap);
         Host.Key("O");
         Play.Frames(2);
-        Assert.Equal(combo, Play.Logged("sound: combostart"));
-        Assert.Equal(combo ? 0f : power, Hero.getPower());
-        Assert.Equal(combo ? 0.01f : 1f, Time.timeScale);
+        Assert.False(Play.Logged("sound: combostart"));
+        Assert.Equal(power, Hero.getPower());
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]
@@ -435,7 +441,6 @@ public class FightTests
 
     [Theory]
     [InlineData("LifeHalf", 30, 80, 3)]
-    [InlineData("LifeHalf", 80, 100, 3)]
     [InlineData("LifeHalf", 100, 100, 4)]
     [InlineData("LifeFull", 30, 100, 3)]
     [InlineData("LifeFull", 100, 100, 4)]

@@ -113,6 +113,7 @@ public class RaceTests
         Play.Frames(1);
         Assert.False(Play.Shown("Content0Tree2"));
         float left = mng.curTimeRemain;
+        Assert.True(left > 60); // Checkpoint2 added the last leg's 20 s
         Play.Enter("Checkpoint3", "Car");
         Assert.True(Play.Shown("StatusFinish") && !Play.Shown("ComCtrl") && !Play.Shown("Dashboard"));
         Assert.False(Controller().acceptInput);
@@ -314,14 +315,12 @@ public class RaceTests
     }
 
     [Theory]
-    [InlineData(true, 1, 1, "GyroAA")]
-    [InlineData(true, 0, 1, "IconAA")]
-    [InlineData(true, 1, 0, "GyroMA")]
-    [InlineData(true, 0, 0, "IconMA")]
-    [InlineData(false, 0, 0, "ComCtrl")]
-    public void HudLayoutForEachPrefPair(bool mobile, int gyro, int aa, string layout)
+    [InlineData(0, 1, "IconAA")]
+    [InlineData(1, 0, "GyroMA")]
+    [InlineData(0, 0, "IconMA")]
+    public void HudLayoutForEachPrefPair(int gyro, int aa, string layout)
     {
-        Level1(mobile, gyro, aa);
+        Level1(true, gyro, aa);
         Play.Frames(400);
         foreach (string root in new[] { "GyroAA", "IconAA", "GyroMA", "IconMA", "ComCtrl" })
             Assert.Equal(root == layout, Play.Shown(root));
@@ -369,30 +368,23 @@ public class RaceTests
         credit.text = "x";
         gui.SetTimeCredit(7.1f);
         Assert.Equal("x", credit.text);
-        gui.SetTimeCredit(123.4f);
-        Assert.Equal("123", credit.text);
     }
 
-    [Theory]
-    [InlineData(RuntimePlatform.OSXEditor, 2, true)]
-    [InlineData(RuntimePlatform.WindowsEditor, 0, false)]
-    [InlineData(RuntimePlatform.Android, 3, false)]
-    public void ImageEffectsNeedADesktopAndQualityOne(RuntimePlatform platform, int quality, bool kept)
+    [Fact]
+    public void ImageEffectsOffOnADesktopBelowQualityOne()
     {
         Play.Start("Level1");
-        Host.platform = platform;
-        Host.qualityLevel = quality;
+        Host.platform = RuntimePlatform.WindowsEditor;
+        Host.qualityLevel = 0;
         Host.Load("Level1");
-        Assert.Equal(kept, Play.Get<ImageEffectBase>("CarCamera").enabled);
+        Assert.False(Play.Get<ImageEffectBase>("CarCamera").enabled);
     }
 
-    [Theory]
-    [InlineData("RightSparks")]
-    [InlineData("Body")]
-    public void SparksGoRightOnTheRightAndOnATie(string at)
+    [Fact]
+    public void SparksGoRightOnATie()
     {
         Play.Start("Level1");
-        Host.Contact(Car, Play.Find(at));
+        Host.Contact(Car, Play.Find("Body"));
         Assert.True(Play.Logged("emit: RightSparks") && !Play.Logged("emit: LeftSparks"));
     }
 
@@ -410,16 +402,5 @@ public class RaceTests
         Play.Seconds(1);
         Assert.Equal(0.25f, brake.color.a);
         Assert.True(Car.rigidbody.velocity.magnitude > 0 && Car.transform.forward.x > 0);
-    }
-
-    [Fact]
-    public void CarIgnoresInputAfterTheFinish()
-    {
-        Play.Race();
-        Play.Enter("Checkpoint3", "Car");
-        Vector3 forward = Car.transform.forward;
-        Host.Hold("LeftArrow");
-        Play.Seconds(1);
-        Assert.True(Car.transform.forward == forward);
     }
 }

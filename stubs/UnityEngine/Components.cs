@@ -1,6 +1,6 @@
 // Stand-in for the game engine's built-in components (not the engine itself): sound, GUI elements,
-// rendering, cameras, physics, animation and particles, kept plain. Nothing is drawn or simulated
-// beyond what DESIGN.md names: sounds, movies and particles print a line.
+// rendering, cameras, physics, animation and particles, kept plain. Nothing is drawn or simulated;
+// sounds, movies and particles print a line.
 using System.Collections;
 using System.Collections.Generic;
 

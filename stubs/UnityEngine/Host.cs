@@ -353,8 +353,8 @@ namespace UnityEngine
             obj.destroyed = true;
         }
 
-        /// <summary>Clones an object with its children and components; references into the original
-        /// point into the copy. A component clones its object and returns the copy's component.</summary>
+        /// <summary>Clones an object with its children and components. A component clones its object
+        /// and returns the copy's component.</summary>
         internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
             GameObject source = original is Component oc ? oc.gameObject : (GameObject)original;
@@ -367,10 +367,6 @@ namespace UnityEngine
             copy.name = source.name + "(Clone)";
             if (position.HasValue) copy.transform.position = position.Value;
             if (rotation.HasValue) copy.transform.rotation = rotation.Value;
-            foreach (Object o in map.Values)
-                for (Type t = o.GetType(); o is MonoBehaviour && t != typeof(MonoBehaviour); t = t.BaseType)
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (f.GetValue(o) is Object v && map.TryGetValue(v, out Object mapped)) f.SetValue(o, mapped);
             if (!loading) Wake(made);
             return original is Component ? map[original] : copy;
         }
@@ -379,8 +375,6 @@ namespace UnityEngine
         {
             GameObject go = new GameObject(source.name);
             made.Add(go);
-            map[source] = go;
-            map[source.transform] = go.transform;
             go.tag = source.tag;
             go.activeSelf = source.activeSelf;
             go.transform.parent = parent;
@@ -494,7 +488,7 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Frame();
         }
 
-        /// <summary>One frame of 1/60 s real time: physics, Start, Update, repeating calls, coroutines,
+        /// <summary>One frame of 1/60 s real time: Start, physics, Update, repeating calls, coroutines,
         /// animation, LateUpdate, end-of-frame coroutines, destruction, input, then a pending level load.</summary>
         public static void Frame()
         {
@@ -503,7 +497,6 @@ namespace UnityEngine
             time += deltaTime;
             realtime += FrameTime;
             drawnMeshes = 0;
-            Physics();
             List<Behaviour> live = Live();
             foreach (Behaviour b in live)
             {
@@ -513,6 +506,7 @@ namespace UnityEngine
                     Call(b, "Start");
                 }
             }
+            Physics();
             foreach (Behaviour b in live) if (b.started && IsLive(b)) Call(b, "Update");
             foreach (Repeating r in new List<Repeating>(repeating))
             {

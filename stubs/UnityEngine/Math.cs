@@ -163,29 +163,8 @@ namespace UnityEngine
         }
     }
 
-    public struct Matrix4x4
-    {
-        float[] m;
-
-        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
-        {
-            Vector3 cx = q * Vector3.right * s.x, cy = q * Vector3.up * s.y, cz = q * Vector3.forward * s.z;
-            Matrix4x4 r = new Matrix4x4();
-            r.m = new float[] { cx.x, cy.x, cz.x, pos.x, cx.y, cy.y, cz.y, pos.y, cx.z, cy.z, cz.z, pos.z, 0, 0, 0, 1 };
-            return r;
-        }
-
-        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
-        {
-            Matrix4x4 r = new Matrix4x4();
-            r.m = new float[16];
-            for (int i = 0; i < 4; i++)
-                for (int j = 0; j < 4; j++)
-                    for (int k = 0; k < 4; k++)
-                        r.m[i * 4 + j] += a.m[i * 4 + k] * b.m[k * 4 + j];
-            return r;
-        }
-    }
+    /// <summary>Nothing is drawn, so a matrix carries nothing.</summary>
+    public struct Matrix4x4 { }
 
     public struct Rect
     {

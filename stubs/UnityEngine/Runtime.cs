@@ -22,7 +22,7 @@ namespace UnityEngine
         public TouchPhase phase;
     }
 
-    public enum KeyCode { None, Return, Escape, Space, UpArrow, DownArrow, RightArrow, LeftArrow, I, O, P, T }
+    public enum KeyCode { Return, Escape, Space, UpArrow, DownArrow, RightArrow, LeftArrow, I, O, P, T }
 
     /// <summary>Keys and default-input buttons are both kept by name.</summary>
     public static class Input
@@ -51,7 +51,7 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { values[key] = value; }
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
+    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, LinuxPlayer }
 
     public static class Application
     {
@@ -89,8 +89,8 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame { }
 
-    public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
-    public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
+    public enum FullScreenMovieControlMode { CancelOnInput }
+    public enum FullScreenMovieScalingMode { AspectFit }
 
     public static class Handheld
     {

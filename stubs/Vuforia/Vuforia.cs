@@ -69,7 +69,7 @@ public class UserDefinedTargetBuildingBehaviour : MonoBehaviour
 
 public abstract class Tracker
 {
-    public enum Type { IMAGE_TRACKER, MARKER_TRACKER }
+    public enum Type { IMAGE_TRACKER }
 }
 
 public class TrackerManager
@@ -91,8 +91,8 @@ public class ImageTracker : Tracker
         return ds;
     }
 
-    public bool ActivateDataSet(DataSet dataSet) { return dataSet.active = true; }
-    public bool DeactivateDataSet(DataSet dataSet) { dataSet.active = false; return true; }
+    public bool ActivateDataSet(DataSet dataSet) { return true; }
+    public bool DeactivateDataSet(DataSet dataSet) { return true; }
     public IEnumerable<DataSet> GetDataSets() { return dataSets.ToArray(); }
 }
 
@@ -101,7 +101,6 @@ public class DataSet
     /// <summary>How many trackables a data set holds.</summary>
     const int TrackableLimit = 5;
     readonly List<Trackable> trackables = new List<Trackable>();
-    internal bool active;
 
     public bool HasReachedTrackableLimit() { return trackables.Count >= TrackableLimit; }
     public IEnumerable<Trackable> GetTrackables() { return trackables.ToArray(); }
@@ -132,7 +131,7 @@ public class Trackable
 
 public class TrackableBehaviour : MonoBehaviour
 {
-    public enum Status { UNKNOWN, NOT_FOUND, DETECTED, TRACKED }
+    public enum Status { NOT_FOUND, DETECTED, TRACKED }
 
     public string TrackableName;
     readonly List<ITrackableEventHandler> handlers = new List<ITrackableEventHandler>();
