@@ -215,12 +215,13 @@ public class RaceTests
         Assert.True(Play.Shown("CarCamera") && Play.Shown("Body") && Play.Shown("WheelRR"));
     }
 
-    [Fact]
-    public void ContactSparksOnTheNearerSide()
+    // a tie goes right
+    [Theory, InlineData("LeftSparks", "LeftSparks", "RightSparks"), InlineData("Body", "RightSparks", "LeftSparks")]
+    public void ContactSparksOnTheNearerSide(string at, string emits, string quiet)
     {
         Play.Start("Level1");
-        Host.Contact(Car, Play.Find("LeftSparks"));
-        Assert.True(Play.Logged("emit: LeftSparks") && !Play.Logged("emit: RightSparks"));
+        Host.Contact(Car, Play.Find(at));
+        Assert.True(Play.Logged("emit: " + emits) && !Play.Logged("emit: " + quiet));
     }
 
     [Fact]
@@ -378,14 +379,6 @@ public class RaceTests
         Host.qualityLevel = 0;
         Host.Load("Level1");
         Assert.False(Play.Get<ImageEffectBase>("CarCamera").enabled);
-    }
-
-    [Fact]
-    public void SparksGoRightOnATie()
-    {
-        Play.Start("Level1");
-        Host.Contact(Car, Play.Find("Body"));
-        Assert.True(Play.Logged("emit: RightSparks") && !Play.Logged("emit: LeftSparks"));
     }
 
     [Fact]
