@@ -294,6 +294,7 @@ public class UserDefinedTargetEventHandlerUDT : MonoBehaviour, IUserDefinedTarge
 									if (mFrameQuality == ImageTargetBuilder.FrameQuality.FRAME_QUALITY_MEDIUM || mFrameQuality == ImageTargetBuilder.FrameQuality.FRAME_QUALITY_HIGH) {
 											BuildNewTarget ();
 											modeUI = 0;
+											displayPage ();
 									} else {
 											scanPage.messageDisplayTimer = Time.realtimeSinceStartup;
 									}

@@ -224,6 +224,8 @@ public class FightTests
         Play.Tap("Scan");
         Play.Frames(1);
         Assert.Equal(new[] { "Target-0" }, Targets());
+        Assert.True(Play.Shown("Instruction"));
+        Assert.False(Play.Shown("Scan"));
         Target("Target-0").OnTrackerUpdate(TrackableBehaviour.Status.TRACKED);
         Play.Frames(1);
         Assert.False(Play.Shown("Scan") || Play.Shown("Instruction") || Play.Shown("CameraFrame"));
