@@ -76,10 +76,12 @@ public class FocusEffect : MonoBehaviour {
             this.transform.position = host.position;
         }
 
-        speed += acceleration * Time.deltaTime / Time.timeScale;
+        // Real time, so the effect runs at its pace in slow motion; none passes while paused.
+        float delta = Time.timeScale > 0 ? Time.deltaTime / Time.timeScale : 0;
+        speed += acceleration * delta;
         if (duration > 0)
         {
-            timer -= Time.deltaTime / Time.timeScale;
+            timer -= delta;
             if (timer <= 0)
             {
                 Transform behind = null;
@@ -91,6 +93,7 @@ public class FocusEffect : MonoBehaviour {
                         behind = tr;
 
                         resetOne(behind);
+                        break;
                     }
                 }
 
@@ -128,7 +131,7 @@ public class FocusEffect : MonoBehaviour {
                 continue;
             }
  
-            float scale = tr.localScale.x - Time.deltaTime / Time.timeScale * speed;
+            float scale = tr.localScale.x - delta * speed;
             if (scale < 0.25)
             {
                 tr.gameObject.active = false;
@@ -143,8 +146,13 @@ public class FocusEffect : MonoBehaviour {
 
 
 
-        duration -= Time.deltaTime / Time.timeScale;
+        duration -= delta;
 	}
+
+    void OnDestroy()
+    {
+        Destroy(mesh);
+    }
 
     class OnePLane
     {

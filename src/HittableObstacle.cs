@@ -47,7 +47,7 @@ public class HittableObstacle : MonoBehaviour {
         if (data.teamID == 1)
         {
             hp -= data.damage;
-            if (hp < 0)
+            if (hp <= 0)
             {
                 isBroken = true;
 

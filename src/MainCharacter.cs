@@ -284,7 +284,7 @@ public class MainCharacter : MonoBehaviour
                     }
                     if (kickButton.HitTest(pos))
                     {
-                        if (punchButton.gameObject.active)
+                        if (kickButton.gameObject.active)
                             bKick = true;
                     }
                 }
@@ -311,11 +311,11 @@ public class MainCharacter : MonoBehaviour
                     }
                     if (kickButton.HitTest(pos))
                     {
-                        if (punchButton.gameObject.active)
+                        if (kickButton.gameObject.active)
                         {
                             if (Input.touches[i].phase == TouchPhase.Began)
                             {
-                                kickButtonLast = 0;
+                                kickButtonState = 0;
                             }
                             bKick = true;
                         }
@@ -414,7 +414,7 @@ public class MainCharacter : MonoBehaviour
                     vector *= 0;
                 }
                 vector += velocity;
-                velocity += Physics.gravity;
+                velocity += Physics.gravity * Time.deltaTime;
                 vector *= Time.deltaTime;
 
                 if (physicalBody.isGrounded)
@@ -498,7 +498,7 @@ public class MainCharacter : MonoBehaviour
                     vector *= 0;
                 }
                 vector += velocity;
-                velocity += Physics.gravity;
+                velocity += Physics.gravity * Time.deltaTime;
                 vector *= Time.deltaTime;
 
                 if (physicalBody.isGrounded)
@@ -509,7 +509,7 @@ public class MainCharacter : MonoBehaviour
             }
         }
 
-        if (!player.isPlaying)
+        if (!player.isPlaying && mode != 6)
         {
             if (mode == 2 || mode == 3)
             {
@@ -584,6 +584,7 @@ public class MainCharacter : MonoBehaviour
                         if (pi.goPick(this))
                         {
                             detector.list.Remove(detector.list[i]);
+                            i--;
                         }
                     }
                 }
@@ -691,7 +692,7 @@ public class MainCharacter : MonoBehaviour
                 }
             }
         }
-        else if (comboIntro.animation.isPlaying)
+        else if (comboIntro && comboIntro.animation.isPlaying)
         {
             foreach (AnimationState animationState in comboIntro.animation)
             {

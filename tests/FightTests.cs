@@ -185,6 +185,10 @@ public class FightTests
         float scale = first.localScale.x;
         Play.Seconds(0.5f);
         Assert.True(first.localScale.x < scale && focus.transform.childCount > 1 && Host.drawnMeshes > 1);
+        // paused: no time passes for the effect, and it goes on after
+        Time.timeScale = 0;
+        Play.Frames(5);
+        Time.timeScale = 1;
         Play.Seconds(3.5f);
         Assert.True(focus == null);
         Assert.Equal(0, Host.drawnMeshes);
@@ -408,6 +412,19 @@ public class FightTests
     }
 
     [Fact]
+    public void WithoutAComboIntroTheComboAnimationPlaysAtOnce()
+    {
+        Play.Fight();
+        Hero.comboIntro = null;
+        Hero.setPower(10);
+        Host.Key("P");
+        Host.Key("O");
+        Play.Frames(2);
+        Assert.True(State("CH_A=combo_A_event").time > 0);
+        Assert.DoesNotContain(Host.log, line => line.StartsWith("Exception"));
+    }
+
+    [Fact]
     public void ComboHitsGiveNoPowerEnemiesCannotHitAndTheComboEnds()
     {
         StartCombo(10);
@@ -431,6 +448,7 @@ public class FightTests
         PlayerData.life = lives;
         // away from the respawn point, which is at the origin
         Play.Find("Player").transform.position = new Vector3(5, 0, 0);
+        State("CH_A=death_AB").length = 2; // ends before the dizzy time, 3 s
         Attack("Player", 2, 100);
         Assert.True(State("CH_A=death_AB").time > 0);
         Assert.Equal(over, Play.Shown("StatusGameOver"));
