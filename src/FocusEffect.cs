@@ -48,11 +48,11 @@ public class FocusEffect : MonoBehaviour {
 
     private Transform createOne()
     {
-        GameObject terurahage = new GameObject();
-        terurahage.transform.parent = this.transform;
-        terurahage.transform.localPosition = Vector3.zero;
-        pool.Add(terurahage.transform);
-        return terurahage.transform;
+        GameObject plane = new GameObject();
+        plane.transform.parent = this.transform;
+        plane.transform.localPosition = Vector3.zero;
+        pool.Add(plane.transform);
+        return plane.transform;
     }
 
     private void resetOne(Transform tr)
