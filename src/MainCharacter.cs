@@ -400,7 +400,7 @@ public class MainCharacter : MonoBehaviour
                 }
 
                 Vector3 vector;
-                vector = base.transform.forward;
+                vector = transform.forward;
                 if (mode == 1)
                 {
                     vector *= speedRun;
@@ -473,7 +473,7 @@ public class MainCharacter : MonoBehaviour
                 }
             
                 Vector3 vector;
-                vector = base.transform.forward;
+                vector = transform.forward;
                 vector.y = 0;
                 vector.Normalize();
                 if (mode == 1)
@@ -809,7 +809,7 @@ public class MainCharacter : MonoBehaviour
         player.Play(animationHits[Random.Range(0, animationHits.Length)]);
         mode = 5;
 
-        bool playAgaishShout = true;
+        bool playInjuryShout = true;
         if (!infiniteHp)
         {
             hp -= data.damage;
@@ -839,10 +839,10 @@ public class MainCharacter : MonoBehaviour
                 {
                     AudioSource.PlayClipAtPoint(deathShout, transform.position);
                 }
-                playAgaishShout = false;
+                playInjuryShout = false;
             }
         }
-        if (playAgaishShout && injuryShout.Length > 0 && Random.value < injuryShoutRate)
+        if (playInjuryShout && injuryShout.Length > 0 && Random.value < injuryShoutRate)
         {
             AudioSource.PlayClipAtPoint(injuryShout[Random.Range(0, injuryShout.Length)], transform.position);
         }
