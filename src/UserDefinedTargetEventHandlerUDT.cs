@@ -10,7 +10,6 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
 
 public class UserDefinedTargetEventHandlerUDT : MonoBehaviour, IUserDefinedTargetEventHandler {
 	
